@@ -84,6 +84,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
     }
 
     public void GameOver(bool win) {
+        AddHightScore(SingletonBehaviour<GlobalPlayerController>.Instance.score);
         if (win) {
             Debug.Log("LEVEl saved");
             SingletonBehaviour<GameSettings>.Instance.SaveWonLevel();
