@@ -103,6 +103,9 @@ public class Game
                 Console.WriteLine("label " + PathOf(label) + ": " + label.text);
         Console.WriteLine("sprites: " + string.Join(", ", Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>()
             .Where(s => s.enabled).Select(s => PathOf(s) + (s.fillAmount < 1 ? string.Format(" {0:0%}", s.fillAmount) : ""))));
+        foreach (LineRenderer line in Object.FindObjectsOfType(typeof(LineRenderer)))
+            if (line.enabled)
+                Console.WriteLine("grenade arc from " + line.positions.First() + " to " + line.positions.Last());
         Transform view = Camera.main.transform;
         Console.WriteLine("field of view " + Camera.main.fieldOfView);
         foreach (EnemyController enemy in Object.FindObjectsOfType(typeof(EnemyController)))
