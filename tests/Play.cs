@@ -58,10 +58,14 @@ public abstract class Play : IDisposable
         Run("touch 0 began 640 360", "touch 0 moved " + x + " 360", "touch 0 ended " + x + " 360");
     }
 
+    /// <summary>Aims and holds attack for a second, again while a reload keeps the enemy alive.</summary>
     protected void Shoot(EnemyController enemy)
     {
-        AimAt(enemy);
-        Run("press attack", "wait 1", "release attack");
+        for (int i = 0; i < 3 && !enemy.dead; i++)
+        {
+            AimAt(enemy);
+            Run("press attack", "wait 1", "release attack");
+        }
     }
 
     protected static bool Active(string name) { return GameObject.Find(name) != null; }
