@@ -66,7 +66,7 @@ public class Game
             // What a command does lands in the frame that follows it, as input does in Unity.
             Frame();
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is NullReferenceException)
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
         {
             Console.WriteLine("cannot do '" + line + "': " + e.Message);
         }

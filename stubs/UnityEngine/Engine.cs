@@ -286,7 +286,7 @@ namespace UnityEngine
         }
 
         /// <summary>Instantiate: a copy of the object's tree whose references inside the tree point at the copies.</summary>
-        internal static Object Clone(Object original)
+        internal static Object Clone(Object original, Vector3? position = null, Quaternion? rotation = null)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -297,6 +297,11 @@ namespace UnityEngine
                 if (pair.Key is Component)
                     CopyFields(pair.Key, pair.Value, map);
             copy.name = source.name + "(Clone)";
+            if (position.HasValue)
+            {
+                copy.transform.position = position.Value;
+                copy.transform.rotation = rotation.Value;
+            }
             building = wasBuilding;
             SyncTree(copy);
             return map[original];

@@ -20,14 +20,7 @@ namespace UnityEngine
         public override string ToString() { return name; }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Engine.Clone(original);
-            Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 
         /// <summary>Destroys at the end of the frame.</summary>
         public static void Destroy(Object obj) { Engine.toDestroy.Add(obj); }
