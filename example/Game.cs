@@ -106,15 +106,19 @@ public class Game
         foreach (LineRenderer line in Object.FindObjectsOfType(typeof(LineRenderer)))
             if (line.enabled)
                 Console.WriteLine("grenade arc from " + line.positions.First() + " to " + line.positions.Last());
-        Transform view = Camera.main.transform;
         Console.WriteLine("field of view " + Camera.main.fieldOfView);
         foreach (EnemyController enemy in Object.FindObjectsOfType(typeof(EnemyController)))
             if (!enemy.dead)
-            {
-                Vector3 to = enemy.transform.position + Vector3.up - view.position, seen = Quaternion.Inverse(view.rotation) * to;
-                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "enemy {0} at {1:0.0}: {2:0.0} deg from the crosshair", enemy.name, to.magnitude,
-                    Mathf.Atan2(seen.x, seen.z) * Mathf.Rad2Deg));
-            }
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "enemy {0} at {1:0.0}: {2:0.0} deg from the crosshair", enemy.name,
+                    Vector3.Distance(enemy.transform.position + Vector3.up, Camera.main.transform.position), Angle(enemy)));
+    }
+
+    /// <summary>The enemy's angle from the crosshair, positive to the right.</summary>
+    public static float Angle(EnemyController enemy)
+    {
+        Transform view = Camera.main.transform;
+        Vector3 seen = Quaternion.Inverse(view.rotation) * (enemy.transform.position + Vector3.up - view.position);
+        return Mathf.Atan2(seen.x, seen.z) * Mathf.Rad2Deg;
     }
 
     static string PathOf(Component c) { return (c.transform.parent != null ? c.transform.parent.name + "/" : "") + c.name; }

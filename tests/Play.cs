@@ -44,12 +44,7 @@ public abstract class Play : IDisposable
         get { return Object.FindObjectsOfType(typeof(EnemyController)).Cast<EnemyController>().Where(e => !e.dead).ToArray(); }
     }
 
-    protected static float Angle(EnemyController enemy)
-    {
-        Transform view = Camera.main.transform;
-        Vector3 seen = Quaternion.Inverse(view.rotation) * (enemy.transform.position + Vector3.up - view.position);
-        return Mathf.Atan2(seen.x, seen.z) * Mathf.Rad2Deg;
-    }
+    protected static float Angle(EnemyController enemy) { return Game.Angle(enemy); }
 
     /// <summary>A finger's drag across the middle of the screen that brings the enemy under the crosshair.</summary>
     protected void AimAt(EnemyController enemy)

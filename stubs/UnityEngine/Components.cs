@@ -56,7 +56,7 @@ namespace UnityEngine
         /// <summary>A fixed step: bodies move under gravity, and OnTriggerEnter goes to both objects when a body's collider first overlaps another.</summary>
         internal static void Simulate(float dt)
         {
-            List<Rigidbody> bodies = Engine.Components<Rigidbody>().ToList();
+            IEnumerable<Rigidbody> bodies = Engine.Components<Rigidbody>();
             foreach (Rigidbody body in bodies)
             {
                 if (body.useGravity)
