@@ -44,7 +44,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
         HZInterstitialAd.fetch("default");
 
         if (Application.loadedLevel == 0) {
-            if ( Random.Range(1,2) == 1) {
+            if ( Random.Range(1,3) == 1) {
                 GameObject.Find("PHMainMenu").SendMessage("RequestPlayHavenContent");
             } else {
                 HZInterstitialAd.show("default");
@@ -88,13 +88,13 @@ public class GameManager : SingletonBehaviour<GameManager> {
         if (win) {
             Debug.Log("LEVEl saved");
             SingletonBehaviour<GameSettings>.Instance.SaveWonLevel();
-            if ( Random.Range(1,2) == 1) {
+            if ( Random.Range(1,3) == 1) {
                 GameObject.Find("PHLevelAds").SendMessage("RequestPlayHavenContent");
             } else {
                 HZInterstitialAd.show("default");
             }
         } else {
-            if ( Random.Range(1,2) == 1) {
+            if ( Random.Range(1,3) == 1) {
                 GameObject.Find("PHGameOver").SendMessage("RequestPlayHavenContent");
             } else {
                 HZInterstitialAd.show("default");
@@ -117,7 +117,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
     }
 
     public void AppResume() {
-        if ( Random.Range(1,2) == 1) {
+        if ( Random.Range(1,3) == 1) {
             GameObject.Find("PHGameLaunch").SendMessage("RequestPlayHavenContent");
         } else {
             HZInterstitialAd.show("default");

@@ -14,6 +14,9 @@ public class MenuTests : Play
         Run("wait 3");
         Assert.Equal(3, before.Length);
         Assert.All(Enemies.Zip(before, (e, p) => Vector3.Distance(e.transform.position, p)), moved => Assert.True(moved > 1));
+        for (int i = 0; i < 8; i++)
+            Restart();
+        Assert.Contains("Heyzap: show interstitial default", All);
     }
 
     [Fact]

@@ -147,9 +147,20 @@ public class PlayerTests : Play
     }
 
     [Fact]
-    public void ResumingTheAppRequestsTheLaunchAd()
+    public void ResumingTheAppOrLosingRequestsPlayHavenOrAnInterstitial()
     {
-        Assert.Contains("placement PHGameLaunch", Run("send GameManager AppResume"));
+        string shown = Run(Enumerable.Repeat("send GameManager AppResume", 8).ToArray());
+        Assert.Contains("placement PHGameLaunch", shown);
+        Assert.Contains("Heyzap: show interstitial", shown);
+
+        int start = All.Length;
+        for (int i = 0; i < 8; i++)
+        {
+            Player.OnDamage(500, Vector3.zero, false, false, false);
+            Run("send GUI Restart");
+        }
+        Assert.Contains("placement PHGameOver", All.Substring(start));
+        Assert.Contains("Heyzap: show interstitial", All.Substring(start));
     }
 
     [Fact]
