@@ -75,6 +75,8 @@ public class EnemyController : AiController {
                 combatMode = true;
                 currentWaypoint = overMind.playerPosition.position;
             }
+            else if( combatMode )
+                currentWaypoint = overMind.playerPosition.position;
 
             if( Vector3.Distance( overMind.playerPosition.position, _transform.position ) <= firingDistance ) {
                 currentWaypoint = overMind.playerPosition.position;
@@ -210,7 +212,7 @@ public class EnemyController : AiController {
             // Añadir fuerza de bomba o fuerza del tiro en caso de cabeza
             if( explosion )
                 bodyPartsDetached[ selectedSetupArray[ i ] ].rigidbody.AddExplosionForce( 1000, explosionPosition - Vector3.up * 2 , 50 );
-            else if( selectedSetup == 0 && Vector3.Distance( _transform.position, SingletonBehaviour<OverMind>.Instance.playerPosition.position ) < 15 && Random.Range( 0, 1 ) == 0 ) {
+            else if( selectedSetup == 0 && Vector3.Distance( _transform.position, SingletonBehaviour<OverMind>.Instance.playerPosition.position ) < 15 && Random.Range( 0, 2 ) == 0 ) {
                 bodyPartsDetached[ selectedSetupArray[ i ] ].rigidbody.AddForceAtPosition( ( SingletonBehaviour<OverMind>.Instance.playerPosition.position - _transform.position ).normalized * 1000  + Vector3.up, _transform.position + Vector3.up * 2);
 
             }
