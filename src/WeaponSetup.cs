@@ -115,10 +115,10 @@ public class WeaponSetup
 	{
 		get
 		{
-            // Compares against maxAmmo, not clipSize; an int compared with a null int? is false,
-            // so a weapon without maxAmmo never reports a full clip.
+            // An int compared with a null int? is false, so a weapon without clipSize never
+            // reports a full clip.
             return
-                currentWeapon.ammoInClip == currentWeapon.info.maxAmmo 
+                currentWeapon.ammoInClip == currentWeapon.info.clipSize 
                     ? true 
                     : false;
 		}
