@@ -32,10 +32,11 @@ public class GUIController : SingletonBehaviour<GUIController>
 	/// <summary>
 	/// Half the screen size, used as the negative range for blood placement.
 	/// </summary>
-	private Vector2 bloodOffset = new Vector2 (Screen.width * 0.5f, Screen.height * 0.5f);
+	private Vector2 bloodOffset;
 
 	void Start ()
 	{
+		bloodOffset = new Vector2 (Screen.width * 0.5f, Screen.height * 0.5f);
 		pointsLabel.text = 0.ToString ();
 
 		UpdateWeaponSelection ();
