@@ -14,7 +14,7 @@ public class HealthPack : MonoBehaviour {
         transform.rotation *= Quaternion.Euler(0, 20 * Time.deltaTime, 0);
         // Turns 20 degrees per second; sin squared over 4 bobs it between 0 and 0.25 above the
         // spawn height, once every 2 s.
-        transform.position = new Vector3(transform.position.x, rootY + Mathf.Pow(Mathf.Sin(Time.time / 2 * 3.1415927f), 2)/4f, transform.position.z);
+        transform.position = new Vector3(transform.position.x, rootY + Mathf.Pow(Mathf.Sin(Time.time / 2 * Mathf.PI), 2)/4f, transform.position.z);
     }
 
     public void DestroyMe() {
