@@ -38,8 +38,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
     public int selectedWeaponId = 1;
     public void Awake() {
-        // -1 is the value for never sleeping, so the screen stays on during play.
-        Screen.sleepTimeout = -1;
+        // The screen stays on during play.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         HeyzapAds.start(HeyzapAds.FLAG_NO_OPTIONS);
         HZInterstitialAd.fetch("default");
 

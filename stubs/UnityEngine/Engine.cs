@@ -396,6 +396,11 @@ namespace UnityEngine
         public static int width, height, sleepTimeout;
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     /// <summary>Kept in the host's file, written at each change.</summary>
     public static class PlayerPrefs
     {
