@@ -16,10 +16,10 @@ public class EnemyController : AiController {
 
     /// <summary>
     /// Each row lists indices into both bodyPartsAtached and bodyPartsDetached, so both arrays need
-    /// at least six entries. Row 0 is new int[1], which holds a single 0 and detaches only part 0.
+    /// at least six entries. Row 0 detaches only part 0.
     /// </summary>
     int[][] dismemberSetups = new int[][] {
-        new int[1],
+        new int[] { 0 },
         new int[] { 0, 1, 4, 5 },
         new int[] { 4 , 5 },
         new int[] { 4 },
